@@ -35,13 +35,13 @@ namespace LivewireCSharpShell {
 		public Livewire()
 		{
 			m_assemblyContainer = new AssemblyContainerV4Class();
-			m_eventLogContainer = null;
+			m_eventLogContainer = new EventLogContainer();
 		}
 
 		public bool initialize(string sConfigurationFilename) {
 			if (null == m_assemblyContainer) {
 				m_assemblyContainer = new AssemblyContainerV4Class();
-				m_eventLogContainer = null;
+				m_eventLogContainer = new EventLogContainer();
 			}
 			m_assemblyContainer.put_StorageFileName(sConfigurationFilename);
 			if (!m_isInitialized) {

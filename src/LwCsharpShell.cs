@@ -79,18 +79,14 @@ namespace LivewireCSharpShell {
 
 		public void set_previewWindow(string sComponentName, IntPtr hwndPreviewWindow) {
 			try {
-				IVideoRender pIVideoRender = (IVideoRender)m_assemblyContainer.get_SubComponentByName(sComponentName);
-				pIVideoRender.VideoWindow = (int) hwndPreviewWindow;
-				pIVideoRender = null;
+				((IVideoRender)m_assemblyContainer.get_SubComponentByName(sComponentName)).VideoWindow = (int) hwndPreviewWindow;
 			} catch (InvalidCastException) {
 			}
 		}
 
 		public void set_windowHandleForAudioRender(string sComponentName, IntPtr hwndWindow) {
 			try {
-				IAudioRender pIAudioRender = (IAudioRender)m_assemblyContainer.get_SubComponentByName(sComponentName);
-				pIAudioRender.put_WindowHandle((int) hwndWindow);
-				pIAudioRender = null;
+				((IAudioRender)m_assemblyContainer.get_SubComponentByName(sComponentName)).put_WindowHandle((int) hwndWindow);
 			} catch (InvalidCastException) {
 			}
 		}
@@ -115,15 +111,11 @@ namespace LivewireCSharpShell {
 
 
 		public void advise(IEventLogNotifyRemote obj) {
-			IEventLog eventLog = (IEventLog) m_assemblyContainer;
-			eventLog.AdviseRemote(obj);
-			eventLog = null;
+			((IEventLog) m_assemblyContainer).AdviseRemote(obj);
 		}
 
 		public void unadvise(IEventLogNotifyRemote obj) {
-			IEventLog eventLog = (IEventLog) m_assemblyContainer;
-			eventLog.UnAdviseRemote(obj);
-			eventLog = null;
+			((IEventLog) m_assemblyContainer).UnAdviseRemote(obj);
 		}
 
 
@@ -193,9 +185,7 @@ namespace LivewireCSharpShell {
 			    long ret;
 	
 			    try{
-			        IBaseComponentV4 miBaseCompo = m_assemblyContainer.get_SubComponentByName(sComponentName);
-		        	ret=((IAuxTime)miBaseCompo).FrameNumber;
-		        	miBaseCompo = null;
+		        	ret=((IAuxTime)m_assemblyContainer.get_SubComponentByName(sComponentName)).FrameNumber;
 			    }catch(Exception){
 			        ret=-1;
 			    }
@@ -287,7 +277,7 @@ namespace LivewireCSharpShell {
                     //Play command
                     lwCommand = new LW_CONTROL_COMMAND();
 		            lwCommand.lControlCode = (int)VIT_CONTROL_CODE.VC_PLAY;
-		            lwCommand.bstrBranch = (string)lsBranch.GetValue(iCounter);;
+		            lwCommand.bstrBranch = (string)lsBranch.GetValue(iCounter);
 		            m_assemblyContainer.PostCommand(ref lwCommand);
                 } 
 
@@ -339,9 +329,7 @@ namespace LivewireCSharpShell {
 				}
 
 				//convert the number of frames to miliseconds
-				IAuxTime auxTimeComponent = (IAuxTime) m_assemblyContainer;
-				int iMilliSeconds= (int)auxTimeComponent.FramesToMilliseconds(iNumber);
-				auxTimeComponent = null;
+				int iMilliSeconds= ((IAuxTime) m_assemblyContainer).FramesToMilliseconds(iNumber);
 
 				// first play all branches
 				LW_CONTROL_COMMAND lwCommand;
@@ -585,10 +573,7 @@ namespace LivewireCSharpShell {
 		}
 
 		public VIT_BRANCH_STATE get_branchState(string sBranchName) {
-			IBranchStat pIBranchStat=(IBranchStat) m_assemblyContainer;
-			VIT_BRANCH_STATE ret=(VIT_BRANCH_STATE) pIBranchStat.get_BranchState(sBranchName);
-			pIBranchStat = null;
-			return ret;
+			return (VIT_BRANCH_STATE) ((IBranchStat) m_assemblyContainer).get_BranchState(sBranchName);
 		}
 
 		public void post_command(LW_CONTROL_COMMAND lwCommand) {
@@ -605,16 +590,11 @@ namespace LivewireCSharpShell {
 
 
 		public int register_notification(IBaseSubscriber iCallback) {		
-			IEventSubscriber iEvent=(IEventSubscriber) m_assemblyContainer;
-			int ret=iEvent.Subscribe((IBaseSubscriber) iCallback);
-			iEvent=null;
-			return ret;
+			return ((IEventSubscriber) m_assemblyContainer).Subscribe(iCallback);
 		}
 
 		public void unregister_notification(int iCallbackToken) {
-			IEventSubscriber iEvent=(IEventSubscriber) m_assemblyContainer;
-			iEvent.Unsubscribe(iCallbackToken);
-			iEvent=null;
+			((IEventSubscriber) m_assemblyContainer).Unsubscribe(iCallbackToken);
 		}
 
 		public void settings(IntPtr hwndParentWnd) {
@@ -625,10 +605,7 @@ namespace LivewireCSharpShell {
 
 		public int createEventLog(IntPtr hwndParentWnd) {
 			if (m_eventLogContainer != null) {
-			    IEventLogContainer iEventLog=(IEventLogContainer)m_eventLogContainer;
-				int iRet=iEventLog.CreateEventLog(m_assemblyContainer, (int)hwndParentWnd);
-				iEventLog=null;
-				return iRet;
+				return m_eventLogContainer.CreateEventLog(m_assemblyContainer, (int)hwndParentWnd);
 			}
 			return -1;
 		}
@@ -636,9 +613,7 @@ namespace LivewireCSharpShell {
 		public void destroyEventLog(int lEventLogIndex) {
 			if (m_eventLogContainer != null) {
 				if (lEventLogIndex >= 0) {
-				    IEventLogContainer iEventLog=(IEventLogContainer)m_eventLogContainer;
-					iEventLog.DestroyEventLog(lEventLogIndex);
-					iEventLog=null;
+					m_eventLogContainer.DestroyEventLog(lEventLogIndex);
 				}
 			}
 		}
@@ -898,7 +873,7 @@ private void validateIntValues(ref int iValue){
 		public void update_osd_sync(string sComponentName, int iX, int iY){
 			m_OSDManualEvent.Reset();
 			update_osd(sComponentName,iX,iY);
-			bool bResult=m_OSDManualEvent.WaitOne(1000,false);
+			m_OSDManualEvent.WaitOne(1000,false);
 		}
 
 		public void flush_osd(string sComponentName){
@@ -943,11 +918,8 @@ private void validateIntValues(ref int iValue){
 		}
 		
 		public LiveWireLib.IxParameterRemoteV4 get_xParameter( string sComponentName, string sParameterName ){
-			LiveWireLib.IBaseParameterRemote miBaseCompo=null;
-
 		    try{
-		        miBaseCompo = (LiveWireLib.IBaseParameterRemote)m_assemblyContainer.get_SubComponentByName(sComponentName);
-				return miBaseCompo.get_ParameterByName(sParameterName);
+				return ((LiveWireLib.IBaseParameterRemote)m_assemblyContainer.get_SubComponentByName(sComponentName)).get_ParameterByName(sParameterName);
 		    }catch(Exception){
 				return null;
 			}
@@ -962,22 +934,22 @@ private void validateIntValues(ref int iValue){
 
 		public IOsdControlRemote get_OsdControlInterface(string sComponentName){
 			
-			LiveWireLib.IOsdControlRemote miCompo=null;
+			LiveWireLib.IOsdControlRemote pIOsdControl=null;
 		    try{
-			    miCompo=(LiveWireLib.IOsdControlRemote)m_assemblyContainer.get_SubComponentByName(sComponentName);
+			    pIOsdControl=(LiveWireLib.IOsdControlRemote)m_assemblyContainer.get_SubComponentByName(sComponentName);
 		    }catch(Exception){}
-		   	return miCompo;
+		   	return pIOsdControl;
 		}
 
         public IDataKeyControl get_DataKeyControlInterface(string sComponentName)
         {
 
-            LiveWireLib.IDataKeyControl miCompo = null;
+            LiveWireLib.IDataKeyControl pIDataKeyControl = null;
             try
             {
-                miCompo = (LiveWireLib.IDataKeyControl)m_assemblyContainer.get_SubComponentByName(sComponentName);
+                pIDataKeyControl = (LiveWireLib.IDataKeyControl)m_assemblyContainer.get_SubComponentByName(sComponentName);
 			    }catch(Exception){}
-		   	return miCompo;
+		   	return pIDataKeyControl;
 		}
 
 		public IAssemblyContainerV4 get_IAssemblyContainer(){
@@ -985,7 +957,7 @@ private void validateIntValues(ref int iValue){
 		}
 
 		public void show_debugPropertyPage(IntPtr hwndParentWnd) {
-			Guid iLWDebugGUID=new Guid((uint)0xFD11720C,(ushort)0x8167,(ushort)0x493C,(byte)0xb0,(byte)0xa3,(byte)0xce,(byte)0xcf,(byte)0x5a,(byte)0xdc,(byte)0x5a,(byte)0x93 );
+			Guid iLWDebugGUID=new Guid(0xFD11720C,0x8167,0x493C,0xb0,0xa3,0xce,0xcf,0x5a,0xdc,0x5a,0x93 );
 
 			Guid[] lGuids={iLWDebugGUID};
 			object ppUnk=Marshal.GetObjectForIUnknown( Marshal.GetIUnknownForObject( m_assemblyContainer) );

@@ -3,7 +3,7 @@ using LiveWireLib;
 using LivewireCSharpShell;
 
 namespace Example {
-	// Runs each job of the library once on the configuration of the first argument; saves the state to the second
+	// Calls each part of the library once on the configuration of the first argument; saves the state to the second
 	class Program: IBaseSubscriber {
 		public void Notify(ref LW_CONTROL_COMMAND lwCommand) {
 			Console.WriteLine("callback: token " + lwCommand.lReturnParameter + ", parameter " + lwCommand.hrReturnCode);

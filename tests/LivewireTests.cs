@@ -5,7 +5,7 @@ using LiveWireLib;
 using Xunit;
 
 namespace LivewireCSharpShell.Tests {
-	// The jobs of the library through new Livewire(), each on its own copy of the sample configuration.
+	// What the library does, through new Livewire(), each test on its own copy of the sample configuration.
 	// One class, so that the tests run one after the other and their console captures don't meet.
 	public class LivewireTests: IBaseSubscriber {
 		private int m_iCallbacks = 0;

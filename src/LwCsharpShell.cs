@@ -300,11 +300,11 @@ namespace LivewireCSharpShell {
 		public void grab(string sBranch, string sImageEncoderName, int iNumber, int iInterval,int iCallbackToken, int iCallbackParameter) {
 		
 			string[] lsBranch=new string[]{sBranch};
-			ArrayList lArrayList=new ArrayList();
+			ArrayList lsImageEncoderName=new ArrayList();
 			if(sImageEncoderName!=null){
-				lArrayList.Add(sImageEncoderName);
+				lsImageEncoderName.Add(sImageEncoderName);
 			}
-			grab(lsBranch,lArrayList.ToArray(),iNumber,iInterval,iCallbackToken,iCallbackParameter);
+			grab(lsBranch,lsImageEncoderName.ToArray(),iNumber,iInterval,iCallbackToken,iCallbackParameter);
 		}
 
 		public void grab(System.Array lsBranch, System.Array lsImageEncoderName, int iNumber, int iInterval,int iCallbackToken, int iCallbackParameter) {
